@@ -26,7 +26,7 @@ public class iTween : MonoBehaviour
     void Update()
     {
         elapsed += Time.deltaTime;
-        float delay = Convert.ToSingle(args["delay"] ?? 0f);
+        float delay = Convert.ToSingle(args["delay"]);
         if (done || elapsed < delay)
         {
             return;
@@ -37,7 +37,7 @@ public class iTween : MonoBehaviour
             Callback("onstart");
         }
         Callback("onupdate");
-        if (elapsed >= delay + Convert.ToSingle(args["time"] ?? 1f))
+        if (elapsed >= delay + Convert.ToSingle(args["time"]))
         {
             done = true;
             Callback("oncomplete");
