@@ -42,13 +42,12 @@ namespace UnityEngine
             return component;
         }
 
-        /// <summary>Calls the named method on each behaviour that has it, with the value or, where it takes none, without.</summary>
+        /// <summary>Calls the named method on each behaviour that has it.</summary>
         public void SendMessage(string methodName, object value = null)
         {
             foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
             {
-                MethodInfo method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                method?.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value });
+                Engine.Call(behaviour, methodName, value);
             }
         }
 
@@ -340,9 +339,11 @@ namespace UnityEngine
             }
         }
 
-        static void Call(MonoBehaviour behaviour, string method)
+        /// <summary>Calls the behaviour's method of that name, if it has one, with the value or, where it takes none, without.</summary>
+        internal static void Call(MonoBehaviour behaviour, string methodName, object value = null)
         {
-            behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, null);
+            MethodInfo method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            method?.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value });
         }
 
         /// <summary>Sends OnTriggerEnter2D to both sides of each pair of circles that began to overlap.</summary>
