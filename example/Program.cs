@@ -12,7 +12,7 @@ public static class Program
     static readonly string[] stateNames = { "MENU", "PLAYING", "END", "PAUSE", "ChoicePAUSE" };
 
     public static bool quit;
-    public static GameObject bird, aim, sound, ui, burningEffect, menu;
+    public static GameObject bird, aim, sound, ui, burningEffect;
 
     static Program()
     {
@@ -79,10 +79,9 @@ public static class Program
 
         ui = Make("UI");
         Sprite[] buttonSprite = Blank("pause", "resume", "musicOff", "musicOn");
-        GameObject hpBar = Make("HpBar");
         BirdFly birdFly = bird.AddComponent<BirdFly>();
         birdFly.wingText = MakeText("WingText");
-        birdFly.hpScrollbar = hpBar.AddComponent<Scrollbar>();
+        birdFly.hpScrollbar = Make("HpBar").AddComponent<Scrollbar>();
         birdFly.buffSprite = Blank("boost", "slow");
         birdFly.buffImage = MakeImage("BuffImage", null);
         birdFly.buffImage.SetActive(false);
@@ -91,8 +90,7 @@ public static class Program
         birdFly.burning = Make("Burning");
         birdFly.burning.SetActive(false);
 
-        menu = Make("Menu");
-        GameMenu gameMenu = menu.AddComponent<GameMenu>();
+        GameMenu gameMenu = Make("Menu").AddComponent<GameMenu>();
         gameMenu.heightText = MakeText("HeightText");
         gameMenu.bestText = MakeText("BestText");
 
@@ -200,7 +198,7 @@ public static class Program
         BirdFly birdFly = BirdFly._instance;
         string buff = birdFly.buffImage.activeSelf
             ? birdFly.buffImage.GetComponent<Image>().sprite.name + "/" + TextOf(birdFly.buffText) : "none";
-        string menuShown = !menu.activeSelf ? "hidden"
+        string menuShown = !GameMenu._instance.gameObject.activeSelf ? "hidden"
             : manager.viewAdButton.activeSelf ? "revive/" + TextOf(manager.costWingNumText) : "restart";
         return string.Format("scene=1 state={0} click={1} score={2} hp={3:f3} wings=\"{4}\" speed={5} buff={6} hearts={7} burning={8} "
             + "bird={9} aim={10} flames={11} bubbles={12} effect={13} menu={14} height={15} best={16} ui={17} music={18} {19}",
