@@ -156,9 +156,10 @@ public static class Program
             case "hold": Play(Number(1, 1), true, Number(2, -1)); break;
             case "wait": Play(Number(1, 1)); break;
             case "escape":
-                Input.keys.Add(KeyCode.Escape);
+                Input.keysDown.Add(KeyCode.Escape);
                 Play(1);
-                Input.keys.Clear();
+                Input.keysDown.Clear();
+                Play(Number(1, 1) - 1);
                 break;
             case "pause": manager?.PauseGame(); break;
             case "music": manager?.MusicSwitch(); break;

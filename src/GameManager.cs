@@ -36,6 +36,7 @@ public class GameManager : MonoBehaviour {
 
     private bool isPaused = false;
     private bool isPlayButtonSound = true;
+    private bool isFading = false;
     private GameObject obj;
     public string zoneId;
 
@@ -81,6 +82,7 @@ public class GameManager : MonoBehaviour {
         else
         {
             musicButton.GetComponent<Image>().sprite = buttonSprite[2];
+            isPlayButtonSound = false;
         }
     }
 
@@ -90,11 +92,11 @@ public class GameManager : MonoBehaviour {
     void Update()
     {
 
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             EscapeNum += 1;
-            // EscapeTime only counts down while Escape is held, and the reset below puts it back
-            // at 15 and clears the count.
+            // EscapeTime only counts down on the frames that Escape goes down, and the reset below
+            // puts it back at 15 and clears the count.
             EscapeTime -= Time.deltaTime;
             if (EscapeNum == 2)
             {
@@ -170,8 +172,9 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        if (GameState == GAMESTATE_END)
+        if (GameState == GAMESTATE_END && !isFading)
         {
+            isFading = true;
             iTween.CameraFadeAdd();
             Hashtable camHash = new Hashtable();
             camHash.Add("amount", 10);
@@ -298,6 +301,7 @@ public class GameManager : MonoBehaviour {
         }
 
         GameFirstPage._intance.ShowInterstitialAd();
+        Time.timeScale = 1;
         SceneManager.LoadScene(1);
 
     }

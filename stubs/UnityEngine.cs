@@ -150,11 +150,11 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition;
         public static bool mouseDown, mouseHeld;
-        public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
     }
 
     public static class Screen
@@ -256,7 +256,7 @@ namespace UnityEngine
             doomed.Clear();
             touching.Clear();
             PlayerPrefs.ints.Clear();
-            Input.keys.Clear();
+            Input.keysDown.Clear();
             Input.mouseDown = Input.mouseHeld = false;
             sceneToLoad = null;
             scene = -1;

@@ -20,7 +20,10 @@ public class iTween : MonoBehaviour
 
     public static void CameraFadeTo(Hashtable args)
     {
-        CameraFadeAdd().AddComponent<iTween>().args = args;
+        GameObject fade = CameraFadeAdd();
+        // A new fade stops the one running on the same object.
+        fade.components.RemoveAll(c => c is iTween);
+        fade.AddComponent<iTween>().args = args;
     }
 
     void Update()

@@ -318,10 +318,11 @@ public class GameTests
         int ads = Advertisement.requests;
         StartPlay();
         GameManager old = Manager;
-        Run("restart", "wait 1");
+        Run("pause", "restart", "wait 1");
         Assert.NotSame(old, Manager);
         Assert.Equal(GameManager.GAMESTATE_MENU, Manager.GameState);
-        Assert.Equal(ads + 1, Advertisement.requests);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(ads + 2, Advertisement.requests);
         Assert.Single(Engine.objects, o => o.GetComponent<GameFirstPage>() != null);
     }
 
@@ -380,7 +381,7 @@ public class GameTests
     [Fact]
     public void EscapeTwiceQuits()
     {
-        Run("escape");
+        Run("escape 3");
         Assert.False(Program.quit);
         Run("escape");
         Assert.True(Program.quit);
