@@ -94,10 +94,8 @@ public class Aim : MonoBehaviour {
             // On a catch the target is moved 3 to 5 units ahead and up to 2 units up or down, and
             // hidden at zero alpha to fade back in.
             Vector3 aimPos = this.transform.position;
-            float randomNum = Random.Range(3f, 5f);
-            float randomNum2 = Random.Range(-2f, 2f);
-            aimPos.x += randomNum ;
-            aimPos.y += randomNum2;
+            aimPos.x += Random.Range(3f, 5f);
+            aimPos.y += Random.Range(-2f, 2f);
             this.transform.position = aimPos;
             this.GetComponent<SpriteRenderer>().color = new Color(256, 256, 256, 0);
         }
