@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour {
     private bool isPaused = false;
     private bool isPlayButtonSound = true;
     private bool isFading = false;
-    private GameObject obj;
+    private GameObject sound;
     public string zoneId;
 
     public GameObject stopButton;
@@ -66,14 +66,14 @@ public class GameManager : MonoBehaviour {
         clickNum = 0;
         bird = GameObject.FindGameObjectWithTag("Player");
         birdTransform = bird.transform;
-        obj = GameObject.FindGameObjectWithTag("Sound");
+        sound = GameObject.FindGameObjectWithTag("Sound");
         scoreText.GetComponent<Text>().text = string.Empty + score.ToString();
 
         roleAlpha = 1.0f;
 
         choice = 0;
 
-        if (obj.GetComponent<AudioSource>().isPlaying)
+        if (sound.GetComponent<AudioSource>().isPlaying)
         {
             // Sprite 3 marks music on and sprite 2 marks music off, the same pairing MusicSwitch
             // uses.
@@ -283,13 +283,13 @@ public class GameManager : MonoBehaviour {
         {
             musicButton.GetComponent<Image>().sprite = buttonSprite[2];
             isPlayButtonSound = false;
-            obj.GetComponent<AudioSource>().Pause();
+            sound.GetComponent<AudioSource>().Pause();
         }
         else
         {
             musicButton.GetComponent<Image>().sprite = buttonSprite[3];
             isPlayButtonSound = true;
-            obj.GetComponent<AudioSource>().Play();
+            sound.GetComponent<AudioSource>().Play();
         }
     }
 
